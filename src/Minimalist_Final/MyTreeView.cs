@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+
+namespace Minimalist_Final
+{
+    class MyTreeView : TreeView
+    {
+        public virtual event TreeNodeMouseClickEventHandler NodeMouseDoubleClick;
+        protected virtual void raise_NodeMouseDoubleClick(object value0, TreeNodeMouseClickEventArgs value1)
+        {
+            TreeNodeMouseClickEventHandler nodeMouseDoubleClickEvent = NodeMouseDoubleClick;
+            nodeMouseDoubleClickEvent?.Invoke(value0, value1);
+        }
+    }
+}
