@@ -6,6 +6,8 @@ using Microsoft.Win32;
 using System.IO;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Diagnostics;
+using Minimalist_Final;
 
 namespace Minimalist
 {
@@ -1057,6 +1059,71 @@ namespace Minimalist
 
         }
 
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            osMajorVersion = Environment.OSVersion.Version.Major;
+            osMinorVersion = Environment.OSVersion.Version.Minor;
+            //services: xp/2003=0, vista=1, 7=2
+            RefreshTreeViews(osMajorVersion < 6 ? 0 : OSVersionAtLeast(6, 1) ? 2 : 1);
+
+            disableEvents = true;
+            //startup
+            regStartupRunPath = @"Software\Microsoft\Windows\CurrentVersion\Run";
+            startMenuStartupPath = ReadRegValue(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", "Startup", 1);
+            startMenuStartupPathAllUsers = ReadRegValue(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", "Common Startup", 0);
+            for (int root = 0; root < 2; root++)
+            {
+                EnumerateRegValues(regStartupRunPath, root, true);
+                EnumerateRegValues(regStartupRunPath + "Disabled", root, false);
+            }
+            EnumerateFiles(startMenuStartupPath, false, true);
+            EnumerateFiles(startMenuStartupPath + " Disabled", false, false);
+            EnumerateFiles(startMenuStartupPathAllUsers, true, true);
+            EnumerateFiles(startMenuStartupPathAllUsers + " Disabled", true, false);
+
+            //tweaks: Tag "root=path:value", root 0 local machine, 1 current user
+            for (int i = 0; i < regDataFieldPairs.Length && regDataFieldPairs[i] != null; i++)
+            {
+                RegDataFieldPair pair = (RegDataFieldPair)regDataFieldPairs[i];
+                Control field = (Control)pair.obj;
+                string[] tag = ((string)field.Tag).Split('=', ':');
+                string value = ReadRegValue(tag[1], tag[2], int.Parse(tag[0]));
+                if (!value.StartsWith("Error"))
+                {
+                    if (pair.type == 0)
+                    {
+                        field.Text = value;
+                    }
+                    else
+                    {
+                        ((ComboBox)field).SelectedIndex = value == "0" ? 0 : 1;
+                    }
+                }
+                if (!OSVersionAtLeast(pair.minOSMajorVersion, pair.minOSMinorVersion))
+                {
+                    field.Enabled = false;
+                    pair.label.Enabled = false;
+                }
+            }
+            for (int i = 0; i < visualEffectsPairs.Length && visualEffectsPairs[i] != null; i++)
+            {
+                SystemParametersInfoPair pair = (SystemParametersInfoPair)visualEffectsPairs[i];
+                if (OSVersionAtLeast(pair.minOSMajorVersion, pair.minOSMinorVersion))
+                {
+                    checkedListBoxVisualEffects.Items.Add(pair.title, GetVisualEffect(pair));
+                }
+            }
+            //adding checked items raises ItemCheck
+            buttonTweaksApply.Enabled = false;
+            buttonTweaksDismiss.Enabled = false;
+            disableEvents = false;
+        }
+
+        private bool OSVersionAtLeast(int major, int minor)
+        {
+            return osMajorVersion > major || (osMajorVersion == major && osMinorVersion >= minor);
+        }
+
         //conversions from service list to view
         private unsafe void RefreshTreeViews(int os)
         {
@@ -1338,7 +1405,7 @@ namespace Minimalist
 
                 foreach (string s in paths)
                 {
-                    file = s.Substring(s.LastIndexOf("\\") + 1);
+                    file = Path.GetFileName(s);
                     extension = file.Substring(file.LastIndexOf(".") + 1);
                     if (file != "desktop.ini")
                     {
@@ -1388,6 +1455,100 @@ namespace Minimalist
             }
 
         }
+        //registry Run values: local machine (root 0) or current user (root 1)
+        private void EnumerateRegValues(string path, int root, bool enabled)
+        {
+            using (RegistryKey key = RegRoot(root).OpenSubKey(path))
+            {
+                if (key == null)
+                {
+                    return;
+                }
+                foreach (string name in key.GetValueNames())
+                {
+                    string fileName = ReadRegValue(path, name, root);
+                    string file = fileName.StartsWith("\"") ? fileName.Split('"')[1] : fileName;
+                    string companyName = GetVersionValue(file, "CompanyName");
+                    ListViewItem li = new ListViewItem(
+                        new string[] {GetVersionValue(file, "ProductName"), companyName,
+                            fileName,
+                            "TODO",
+                            name});
+                    li.Group = listViewStartup.Groups[root];
+                    li.Checked = enabled;
+                    if (companyName == "Unknown")
+                    {
+                        li.UseItemStyleForSubItems = false;
+                        li.SubItems[0].ForeColor = Color.Orange;
+                        li.SubItems[1].ForeColor = Color.Orange;
+                    }
+                    listViewStartup.Items.Add(li);
+                }
+            }
+        }
+
+        //"CompanyName" or "ProductName" of the file's version info, "Unknown" when there is none
+        private string GetVersionValue(string file, string field)
+        {
+            string value = null;
+            if (File.Exists(file))
+            {
+                FileVersionInfo info = FileVersionInfo.GetVersionInfo(file);
+                value = field == "CompanyName" ? info.CompanyName : info.ProductName;
+            }
+            return string.IsNullOrEmpty(value) ? "Unknown" : value;
+        }
+
+        private static RegistryKey RegRoot(int root)
+        {
+            return root == 0 ? Registry.LocalMachine : Registry.CurrentUser;
+        }
+
+        private string ReadRegValue(string path, string name, int root)
+        {
+            using (RegistryKey key = RegRoot(root).OpenSubKey(path))
+            {
+                object value = key == null ? null : key.GetValue(name);
+                return value == null ? "Error - No Such Key or Value: " + path + ":" + name : value.ToString();
+            }
+        }
+
+        //creates the key when it is missing; keepKind: an existing DWORD value stays a DWORD
+        private string SetRegValue(string path, string name, int root, string value, bool keepKind)
+        {
+            try
+            {
+                using (RegistryKey key = RegRoot(root).CreateSubKey(path))
+                {
+                    if (keepKind && key.GetValue(name) is int)
+                    {
+                        key.SetValue(name, int.Parse(value), RegistryValueKind.DWord);
+                    }
+                    else
+                    {
+                        key.SetValue(name, value);
+                    }
+                }
+                return "Success";
+            }
+            catch (Exception ex)
+            {
+                return "Error - " + ex.Message;
+            }
+        }
+
+        private string RemoveRegValue(string path, string name, int root)
+        {
+            using (RegistryKey key = RegRoot(root).OpenSubKey(path, true))
+            {
+                if (key == null)
+                {
+                    return "Error - No Such Key: " + path;
+                }
+                key.DeleteValue(name, false);
+                return "Success";
+            }
+        }
         private void textBoxInt_KeyDown(object sender, KeyEventArgs e)
         {
             TextBox parent = null;
@@ -1407,6 +1568,53 @@ namespace Minimalist
 
 
         /***************button handlers*****************************/
+        private void buttonServices_Click(object sender, EventArgs e)
+        {
+            bool disable = sender == buttonStopAndDisableServices;
+            TreeView tv = disable ? (TreeView)treeView1 : treeView2;
+            List<TreeNode> nodes = new List<TreeNode>();
+            foreach (TreeNode node in tv.Nodes[0].Nodes)
+            {
+                if (node.Checked)
+                {
+                    nodes.Add(node);
+                }
+            }
+            if (nodes.Count == 0)
+            {
+                return;
+            }
+            //stays open while the workers run
+            ServiceManager.OpenSCM();
+            totalTasks = nodes.Count;
+            status.Text = disable ? "Stopping and disabling services..." : "Starting and enabling services...";
+            foreach (TreeNode node in nodes)
+            {
+                threadsRunning++;
+                new Thread(ServiceWorker).Start(new ThreadDataServiceAction(this, new Service(node.Text, (string)node.Tag), disable));
+            }
+        }
+
+        //worker thread: one service
+        static unsafe void ServiceWorker(object data)
+        {
+            ThreadDataServiceAction action = (ThreadDataServiceAction)data;
+            Service service = (Service)action.service;
+            action.form.Invoke(new SafeFlagNode(FlagNode), service.text, action.disable);
+            IntPtr serviceName = Marshal.StringToHGlobalUni(service.serviceName);
+            uint errorMsg = action.disable
+                ? ServiceManager.StopAndDisableService((char*)serviceName.ToPointer())
+                : ServiceManager.StartAndEnableService((char*)serviceName.ToPointer());
+            Marshal.FreeHGlobal(serviceName);
+            if (errorMsg != 0)
+            {
+                action.form.Invoke(new SafeStatusChange(ChangeStatusText), "Could not change " + service.text);
+                action.form.Invoke(new SafeDebugChange(ChangeDebugText), "Error 0x" + errorMsg.ToString("X4"));
+            }
+            action.form.Invoke(new SafeTransferNode(TransferNode), service.text, action.disable, errorMsg);
+            action.form.Invoke(new SafeMethodCaller(UpdateProgressBar));
+        }
+
         private void buttonLogOff_Click(object sender, EventArgs e)
         {
             DialogResult dr = MessageBox.Show("Do you really want to log off?", "Confirmation Needed", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
@@ -1541,10 +1749,10 @@ namespace Minimalist
                 {
                     if (li.Checked)
                     {
-                        if (!File.Exists(startMenuStartupPath + @"\" + filename))
+                        if (!File.Exists(startMenuStartupPath + Path.DirectorySeparatorChar + filename))
                         {
-                            path2 = startMenuStartupPath + @"\" + filename;
-                            path1 = startMenuStartupPath + " Disabled" + @"\" + filename;
+                            path2 = startMenuStartupPath + Path.DirectorySeparatorChar + filename;
+                            path1 = startMenuStartupPath + " Disabled" + Path.DirectorySeparatorChar + filename;
                             System.IO.File.Copy(path1, path2, true);
                             File.Delete(path1);
                             li.Checked = true;
@@ -1553,10 +1761,10 @@ namespace Minimalist
                     }
                     else
                     {
-                        if (File.Exists(startMenuStartupPath + @"\" + filename))
+                        if (File.Exists(startMenuStartupPath + Path.DirectorySeparatorChar + filename))
                         {
-                            path1 = startMenuStartupPath + @"\" + filename;
-                            path2 = startMenuStartupPath + " Disabled" + @"\" + filename;
+                            path1 = startMenuStartupPath + Path.DirectorySeparatorChar + filename;
+                            path2 = startMenuStartupPath + " Disabled" + Path.DirectorySeparatorChar + filename;
                             if (!Directory.Exists(startMenuStartupPath + " Disabled"))
                             {
                                 Directory.CreateDirectory(startMenuStartupPath + " Disabled");
@@ -1572,10 +1780,10 @@ namespace Minimalist
                 {
                     if (li.Checked)
                     {
-                        if (!File.Exists(startMenuStartupPathAllUsers + @"\" + filename))
+                        if (!File.Exists(startMenuStartupPathAllUsers + Path.DirectorySeparatorChar + filename))
                         {
-                            path2 = startMenuStartupPathAllUsers + @"\" + filename;
-                            path1 = startMenuStartupPathAllUsers + " Disabled" + @"\" + filename;
+                            path2 = startMenuStartupPathAllUsers + Path.DirectorySeparatorChar + filename;
+                            path1 = startMenuStartupPathAllUsers + " Disabled" + Path.DirectorySeparatorChar + filename;
                             System.IO.File.Copy(path1, path2, true);
                             File.Delete(path1);
                             li.Checked = true;
@@ -1584,10 +1792,10 @@ namespace Minimalist
                     }
                     else
                     {
-                        if (File.Exists(startMenuStartupPathAllUsers + @"\" + filename))
+                        if (File.Exists(startMenuStartupPathAllUsers + Path.DirectorySeparatorChar + filename))
                         {
-                            path1 = startMenuStartupPathAllUsers + @"\" + filename;
-                            path2 = startMenuStartupPathAllUsers + " Disabled" + @"\" + filename;
+                            path1 = startMenuStartupPathAllUsers + Path.DirectorySeparatorChar + filename;
+                            path2 = startMenuStartupPathAllUsers + " Disabled" + Path.DirectorySeparatorChar + filename;
                             if (!Directory.Exists(startMenuStartupPathAllUsers + " Disabled"))
                             {
                                 Directory.CreateDirectory(startMenuStartupPathAllUsers + " Disabled");
@@ -1640,6 +1848,73 @@ namespace Minimalist
             if (tc.SelectedTab.Text == "Tweaks")
             {
                 SaveTweaksData();
+            }
+        }
+
+        private void buttonApplyTweaks_Click(object sender, EventArgs e)
+        {
+            //td's values in the order of regDataFieldPairs
+            string[] saved = { td.menuShowDelay, td.programHistory, td.jumplistHistory,
+                td.killAppTimeout, td.killServiceTimeout, td.hungAppTimeout,
+                td.autoEndTasks.ToString(), td.uac.ToString(), td.adminPrompt.ToString() };
+            for (int i = 0; i < regDataFieldPairs.Length && regDataFieldPairs[i] != null; i++)
+            {
+                RegDataFieldPair pair = (RegDataFieldPair)regDataFieldPairs[i];
+                Control field = (Control)pair.obj;
+                string[] tag = ((string)field.Tag).Split('=', ':');
+                string value = pair.type == 0 ? field.Text : ((ComboBox)field).SelectedIndex.ToString();
+                if (value != saved[i] && value != "" && value != "-1")
+                {
+                    SetRegValue(tag[1], tag[2], int.Parse(tag[0]), value, true);
+                }
+            }
+            for (int i = 0, item = 0; i < visualEffectsPairs.Length && visualEffectsPairs[i] != null; i++)
+            {
+                SystemParametersInfoPair pair = (SystemParametersInfoPair)visualEffectsPairs[i];
+                if (OSVersionAtLeast(pair.minOSMajorVersion, pair.minOSMinorVersion))
+                {
+                    if (checkedListBoxVisualEffects.GetItemChecked(item) != td.visualTweaks[item])
+                    {
+                        SetVisualEffect(pair, checkedListBoxVisualEffects.GetItemChecked(item));
+                    }
+                    item++;
+                }
+            }
+            SaveTweaksData();
+            buttonTweaksApply.Enabled = false;
+            buttonTweaksDismiss.Enabled = false;
+            buttonLogOff.Enabled = true;
+            buttonRestart.Enabled = true;
+            status.Text = "Applied tweaks!";
+        }
+
+        //the get writes a BOOL, or ANIMATIONINFO {cbSize, iMinAnimate} for the special pair
+        private unsafe bool GetVisualEffect(SystemParametersInfoPair pair)
+        {
+            int* buffer = stackalloc int[2];
+            buffer[0] = pair.special ? 8 : 0;
+            buffer[1] = 0;
+            Module1.SystemParametersInfoW((uint)pair.get, pair.special ? 8u : 0u, buffer, 0u);
+            return buffer[pair.special ? 1 : 0] != 0;
+        }
+
+        //param 1: the BOOL as pvParam, param 0: as uiParam; SPIF_UPDATEINIFILE | SPIF_SENDCHANGE
+        private unsafe void SetVisualEffect(SystemParametersInfoPair pair, bool enable)
+        {
+            int* animationInfo = stackalloc int[2];
+            animationInfo[0] = 8;
+            animationInfo[1] = enable ? 1 : 0;
+            if (pair.special)
+            {
+                Module1.SystemParametersInfoW((uint)pair.set, 8u, animationInfo, 3u);
+            }
+            else if (pair.param == 1)
+            {
+                Module1.SystemParametersInfoW((uint)pair.set, 0u, (void*)animationInfo[1], 3u);
+            }
+            else
+            {
+                Module1.SystemParametersInfoW((uint)pair.set, (uint)animationInfo[1], null, 3u);
             }
         }
 
