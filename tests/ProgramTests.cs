@@ -60,20 +60,15 @@ namespace Minimalist.Tests
             }
         }
 
-        // The child process of FileExitEndsTheProcess: starts the window and clicks File > Exit; 3 when that didn't end it.
+        // The child process of FileExitEndsTheProcess, in its stand-in folder: starts the window and clicks File > Exit; 3 when that didn't end it.
         static int Main(string[] args)
         {
-            new ExitChild().Run();
+            Form1 form = new Form1();
+            form.Show();
+            Application.DoEvents();
+            ToolStripItemCollection items = ((MenuStrip)form.Controls.Find("menuStrip1", true)[0]).Items;
+            ((ToolStripMenuItem)items["fileToolStripMenuItem"]).DropDownItems["exitToolStripMenuItem"].PerformClick();
             return 3;
-        }
-
-        class ExitChild : FormTest
-        {
-            public void Run()
-            {
-                Start();
-                MenuItem("exitToolStripMenuItem").PerformClick();
-            }
         }
     }
 }
