@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -46,12 +47,42 @@ namespace Minimalist.Tests
         [Fact]
         public void StopAndDisableMovesTheCheckedServices()
         {
+            Services += "RpcLocator 3 4\n";
+            Start();
             Click("buttonStopAndDisableServices");
 
             Assert.Empty(Find<TreeView>("treeView1").Nodes[0].Nodes);
             Assert.Equal(Color.Black, Node("treeView2", "SCardSvr").ForeColor);
+            Assert.Equal("Smart Card", Node("treeView2", "SCardSvr").Text);
+            Assert.Equal("Remote Procedure Call (RPC) Locator", Node("treeView2", "RpcLocator").Text);
             Assert.NotNull(Node("treeView2", "RemoteRegistry"));
-            Assert.Equal("RemoteRegistry 4 1\nSCardSvr 4 1\nNetlogon 4 1\n", Services);
+            Assert.Equal("RemoteRegistry 4 1\nSCardSvr 4 1\nNetlogon 4 1\nRpcLocator 4 1\n", Services);
+        }
+
+        [Fact]
+        public void ASecondClickWhileTheServicesChangeStartsNothing()
+        {
+            Find<Button>("buttonStopAndDisableServices").PerformClick();
+            Click("buttonStopAndDisableServices");
+
+            Assert.Empty(Find<TreeView>("treeView1").Nodes[0].Nodes);
+            Assert.Equal(3, Find<TreeView>("treeView2").Nodes[0].Nodes.Count);
+        }
+
+        [Fact]
+        public void DoubleClickingANodeRaisesTheTreeViewsOwnEvent()
+        {
+            TreeView tree = Find<TreeView>("treeView1");
+            TreeNode node = Node("treeView1", "RemoteRegistry"), clicked = null;
+            tree.GetType().GetEvent("NodeMouseDoubleClick", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .AddEventHandler(tree, new TreeNodeMouseClickEventHandler((sender, e) => clicked = e.Node));
+            MouseEventArgs doubleClick = new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + node.Bounds.Width / 2, node.Bounds.Y + node.Bounds.Height / 2, 0);
+            foreach (string raise in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(Control).GetMethod(raise, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { doubleClick });
+            }
+
+            Assert.Same(node, clicked);
         }
 
         [Fact]
@@ -83,6 +114,7 @@ namespace Minimalist.Tests
             Click("buttonStopAndDisableServices");
 
             Assert.Equal("Error 0x0424", Status("debug"));
+            Assert.NotNull(Node("treeView1", "SCardSvr"));
             Assert.Equal("RemoteRegistry 4 1\nNetlogon 4 1\n", Services);
         }
     }

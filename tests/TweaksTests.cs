@@ -71,6 +71,8 @@ namespace Minimalist.Tests
             Find<TextBox>("textBoxMenuShowDelay").Text = "1";
             Find<ComboBox>("comboBoxConsentPromptAdmin").SelectedIndex = 0;
             Check("Animated menus", false);
+            Find<TabControl>("tabControl1").SelectedIndex = 0;
+            Find<TabControl>("tabControl1").SelectedIndex = 2;
             Find<Button>("buttonTweaksDismiss").PerformClick();
 
             Assert.Equal("400", Find<TextBox>("textBoxMenuShowDelay").Text);

@@ -1287,6 +1287,11 @@ namespace Minimalist
             {
                 tv = treeView1; tvOld = treeView2;
             }
+            //any other error: the service stays where it was
+            if (errorMsg != 0 && errorMsg != 0x041D)
+            {
+                tv = tvOld;
+            }
 
             tv.Enabled = true;
 
@@ -1323,7 +1328,8 @@ namespace Minimalist
             else
             {
                 tn.ForeColor = Color.Black;
-                int trim = tn.Text.IndexOf('(');
+                //only the state this program appended, not a '(' of the name
+                int trim = tn.Text.EndsWith(")") ? tn.Text.LastIndexOf(" (") : -1;
                 if (trim >= 0)
                 {
                     tn.Text = tn.Text.Remove(trim);
@@ -1580,7 +1586,8 @@ namespace Minimalist
                     nodes.Add(node);
                 }
             }
-            if (nodes.Count == 0)
+            //one batch at a time: the nodes of a running batch are still checked
+            if (nodes.Count == 0 || threadsRunning != 0)
             {
                 return;
             }
@@ -1845,7 +1852,8 @@ namespace Minimalist
 
             tc = (TabControl)sender;
 
-            if (tc.SelectedTab.Text == "Tweaks")
+            //unapplied changes keep the saved values
+            if (tc.SelectedTab.Text == "Tweaks" && !buttonTweaksApply.Enabled)
             {
                 SaveTweaksData();
             }

@@ -10,5 +10,11 @@ namespace Minimalist_Final
             TreeNodeMouseClickEventHandler nodeMouseDoubleClickEvent = NodeMouseDoubleClick;
             nodeMouseDoubleClickEvent?.Invoke(value0, value1);
         }
+        //a double-click raises both the base event and this one
+        protected override void OnNodeMouseDoubleClick(TreeNodeMouseClickEventArgs e)
+        {
+            base.OnNodeMouseDoubleClick(e);
+            raise_NodeMouseDoubleClick(this, e);
+        }
     }
 }
