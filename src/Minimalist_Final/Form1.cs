@@ -1329,7 +1329,7 @@ namespace Minimalist
             {
                 tn.ForeColor = Color.Black;
                 //only the state this program appended, not a '(' of the name
-                int trim = tn.Text.EndsWith(")") ? tn.Text.LastIndexOf(" (") : -1;
+                int trim = tn.Text.EndsWith("disabled)") || tn.Text.EndsWith("manual)") ? tn.Text.LastIndexOf(" (") : -1;
                 if (trim >= 0)
                 {
                     tn.Text = tn.Text.Remove(trim);
