@@ -5,10 +5,9 @@ namespace Minimalist_Final
     class MyTreeView : TreeView
     {
         public virtual event TreeNodeMouseClickEventHandler NodeMouseDoubleClick;
-        protected virtual void raise_NodeMouseDoubleClick(object value0, TreeNodeMouseClickEventArgs value1)
+        protected virtual void raise_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
-            TreeNodeMouseClickEventHandler nodeMouseDoubleClickEvent = NodeMouseDoubleClick;
-            nodeMouseDoubleClickEvent?.Invoke(value0, value1);
+            NodeMouseDoubleClick?.Invoke(sender, e);
         }
         //a double-click raises both the base event and this one
         protected override void OnNodeMouseDoubleClick(TreeNodeMouseClickEventArgs e)
