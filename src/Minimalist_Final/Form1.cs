@@ -211,7 +211,7 @@ namespace Minimalist
 
         private void ReleaseResources()
         {
-            Module1.CoUninitialize();
+            NativeMethods.CoUninitialize();
 
             if (components != null)
             {
@@ -1397,7 +1397,7 @@ namespace Minimalist
 
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Module1.exit(0);
+            NativeMethods.exit(0);
         }
 
         private string EnumerateFiles(string path, bool allusers,bool enabled)
@@ -1627,7 +1627,7 @@ namespace Minimalist
             DialogResult dr = MessageBox.Show("Do you really want to log off?", "Confirmation Needed", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
             if (dr == DialogResult.Yes)
             {
-                Module1.ExitWindowsEx(EWX_LOGOFF | EWX_FORCE, 0);
+                NativeMethods.ExitWindowsEx(EWX_LOGOFF | EWX_FORCE, 0);
             }
 
         }
@@ -1637,7 +1637,7 @@ namespace Minimalist
             DialogResult dr = MessageBox.Show("Do you really want to restart?", "Confirmation Needed", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
             if (dr == DialogResult.Yes)
             {
-                Module1.ExitWindowsEx(EWX_REBOOT, 0);
+                NativeMethods.ExitWindowsEx(EWX_REBOOT, 0);
             }
         }
 
@@ -1902,7 +1902,7 @@ namespace Minimalist
             int* buffer = stackalloc int[2];
             buffer[0] = pair.special ? 8 : 0;
             buffer[1] = 0;
-            Module1.SystemParametersInfoW((uint)pair.get, pair.special ? 8u : 0u, buffer, 0u);
+            NativeMethods.SystemParametersInfoW((uint)pair.get, pair.special ? 8u : 0u, buffer, 0u);
             return buffer[pair.special ? 1 : 0] != 0;
         }
 
@@ -1914,15 +1914,15 @@ namespace Minimalist
             animationInfo[1] = enable ? 1 : 0;
             if (pair.special)
             {
-                Module1.SystemParametersInfoW((uint)pair.set, 8u, animationInfo, 3u);
+                NativeMethods.SystemParametersInfoW((uint)pair.set, 8u, animationInfo, 3u);
             }
             else if (pair.param == 1)
             {
-                Module1.SystemParametersInfoW((uint)pair.set, 0u, (void*)animationInfo[1], 3u);
+                NativeMethods.SystemParametersInfoW((uint)pair.set, 0u, (void*)animationInfo[1], 3u);
             }
             else
             {
-                Module1.SystemParametersInfoW((uint)pair.set, (uint)animationInfo[1], null, 3u);
+                NativeMethods.SystemParametersInfoW((uint)pair.set, (uint)animationInfo[1], null, 3u);
             }
         }
 

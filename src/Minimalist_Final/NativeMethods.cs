@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace Minimalist_Final
 {
     //the Windows functions that Minimalist calls
-    unsafe class Module1
+    unsafe class NativeMethods
     {
         [DllImport("advapi32.dll", SetLastError = true)]
         public static extern SC_HANDLE__* OpenSCManagerW(nint lpMachineName, nint lpDatabaseName, uint dwDesiredAccess);
