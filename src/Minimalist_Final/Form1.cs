@@ -1127,8 +1127,8 @@ namespace Minimalist
         //conversions from service list to view
         private unsafe void RefreshTreeViews(int os)
         {
-            TreeNode treeViewDisabled = null;
-            TreeNode treeViewEnabled = null;
+            TreeNode enabledNode = null;
+            TreeNode disabledNode = null;
 
             //remove old nodes
             treeView1.Nodes[0].Nodes.Clear();
@@ -1150,9 +1150,9 @@ namespace Minimalist
                     uint st = ServiceManager.CheckService((char*)serviceName.ToPointer());
                     if (st == 0x0426)
                     {
-                        treeViewEnabled = new TreeNode(service.text);
-                        treeViewEnabled.Tag = service.serviceName;
-                        treeView2.Nodes[0].Nodes.Add(treeViewEnabled);
+                        disabledNode = new TreeNode(service.text);
+                        disabledNode.Tag = service.serviceName;
+                        treeView2.Nodes[0].Nodes.Add(disabledNode);
                     }
                     else if (st == 0x0424)
                     {
@@ -1160,16 +1160,16 @@ namespace Minimalist
                     }
                     else if (st == 0x0001)
                     {
-                        treeViewDisabled = new TreeNode(service.text + " (not disabled)");
-                        treeViewDisabled.Tag = service.serviceName;
-                        treeViewDisabled.ForeColor = Color.DarkBlue;
-                        treeView1.Nodes[0].Nodes.Add(treeViewDisabled);
+                        enabledNode = new TreeNode(service.text + " (not disabled)");
+                        enabledNode.Tag = service.serviceName;
+                        enabledNode.ForeColor = Color.DarkBlue;
+                        treeView1.Nodes[0].Nodes.Add(enabledNode);
                     }
                     else if (st == 0x0004)
                     {
-                        treeViewDisabled = new TreeNode(service.text);
-                        treeViewDisabled.Tag = service.serviceName;
-                        treeView1.Nodes[0].Nodes.Add(treeViewDisabled);
+                        enabledNode = new TreeNode(service.text);
+                        enabledNode.Tag = service.serviceName;
+                        treeView1.Nodes[0].Nodes.Add(enabledNode);
                     }
                     else
                     {
@@ -1202,9 +1202,6 @@ namespace Minimalist
         /********************TreeView helper functions***************************************************/
         private void treeView_BeforeCheck(object sender, TreeViewCancelEventArgs e)
         {
-            TreeView tv = null;
-
-            tv = (TreeView)sender;
             //need to respect thread-safety
             if (threadsRunning != 0)
             {
@@ -1218,9 +1215,7 @@ namespace Minimalist
 
         private void treeView_AfterCheck(object sender, TreeViewEventArgs e)
         {
-            TreeView tv = null;
-
-            tv = (TreeView)sender;
+            TreeView tv = (TreeView)sender;
             //only top node exists when the form is initialized
             if (tv.TopNode == e.Node)
             {
@@ -1249,17 +1244,16 @@ namespace Minimalist
         /*****************thread GUI updaters*****************************/
         static void FlagNode(String text, bool disable)
         {
-            TreeView tv = null;
             TreeView tvOld = null;
             TreeNode tn = null;
             //find the original treeview
             if (disable)
             {
-                tv = treeView2; tvOld = treeView1;
+                tvOld = treeView1;
             }
             else
             {
-                tv = treeView1; tvOld = treeView2;
+                tvOld = treeView2;
             }
             //grab the node
             for (int i = 0; i < tvOld.Nodes[0].Nodes.Count; i++)
@@ -1557,9 +1551,6 @@ namespace Minimalist
         }
         private void textBoxInt_KeyDown(object sender, KeyEventArgs e)
         {
-            TextBox parent = null;
-
-            parent = (TextBox)sender;
             if (e.KeyValue == (int)Keys.Space || e.KeyValue >= (int)Keys.A)
             {
                 e.SuppressKeyPress = true;
@@ -1577,7 +1568,7 @@ namespace Minimalist
         private void buttonServices_Click(object sender, EventArgs e)
         {
             bool disable = sender == buttonStopAndDisableServices;
-            TreeView tv = disable ? (TreeView)treeView1 : treeView2;
+            TreeView tv = disable ? treeView1 : treeView2;
             List<TreeNode> nodes = new List<TreeNode>();
             foreach (TreeNode node in tv.Nodes[0].Nodes)
             {
@@ -1643,9 +1634,7 @@ namespace Minimalist
 
         private void comboBoxVisualEffectsPreset_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ComboBox cb = null;
-
-            cb = (ComboBox)sender;
+            ComboBox cb = (ComboBox)sender;
             switch (cb.SelectedIndex)
             {
                 //performance
@@ -1848,9 +1837,7 @@ namespace Minimalist
 
         private void tabControl1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            TabControl tc = null;
-
-            tc = (TabControl)sender;
+            TabControl tc = (TabControl)sender;
 
             //unapplied changes keep the saved values
             if (tc.SelectedTab.Text == "Tweaks" && !buttonTweaksApply.Enabled)
