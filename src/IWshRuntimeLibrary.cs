@@ -7,7 +7,7 @@ namespace IWshRuntimeLibrary
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    [ComImport, DefaultMember("Path"), Guid("C7C3F5A2-88A3-11D0-ABCB-00A0C90FFFC0"), TypeLibType((short)4304)]
+    [ComImport, DefaultMember("Path"), Guid("C7C3F5A2-88A3-11D0-ABCB-00A0C90FFFC0"), TypeLibType(4304)]
     public interface IFolder
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(1201)]
@@ -21,13 +21,13 @@ namespace IWshRuntimeLibrary
         TextStream CreateTextFile([In, MarshalAs(UnmanagedType.BStr)] string FileName, [In, Optional, DefaultParameterValue(true)] bool Overwrite, [In, Optional, DefaultParameterValue(false)] bool Unicode);
     }
 
-    [ComImport, Guid("C7C3F5A3-88A3-11D0-ABCB-00A0C90FFFC0"), TypeLibType((short)4304)]
+    [ComImport, Guid("C7C3F5A3-88A3-11D0-ABCB-00A0C90FFFC0"), TypeLibType(4304)]
     public interface IFolderCollection : IEnumerable
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(2)]
         [return: MarshalAs(UnmanagedType.Interface)]
         Folder Add([In, MarshalAs(UnmanagedType.BStr)] string Name);
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4), TypeLibFunc((short) 0x41)]
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4), TypeLibFunc(0x41)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         new IEnumerator GetEnumerator();
     }
