@@ -66,6 +66,18 @@ namespace Minimalist.Tests
         }
 
         [Fact]
+        public void ApplyTellsOfAValueItCouldNotWrite()
+        {
+            Find<TextBox>("textBoxRecentProgramHistory").Text = "1O";
+            Check("Animated combobox", true);
+            Find<Button>("buttonTweaksApply").PerformClick();
+
+            Assert.Equal(10, ReadRegistry(Registry.CurrentUser, Advanced, "Start_MinMFU"));
+            Assert.Equal("Could not change Start_MinMFU", Status());
+            Assert.StartsWith("Error", Status("debug"));
+        }
+
+        [Fact]
         public void DismissBringsBackTheSavedValues()
         {
             Find<TextBox>("textBoxMenuShowDelay").Text = "1";
@@ -94,6 +106,7 @@ namespace Minimalist.Tests
             Assert.False(Type(Keys.A));
             Assert.False(Type(Keys.Space));
             Assert.False(Find<Button>("buttonTweaksApply").Enabled);
+            Assert.True(Type(Keys.NumPad7));
             Assert.True(Type(Keys.D7));
             Assert.True(Find<Button>("buttonTweaksApply").Enabled);
         }

@@ -1551,7 +1551,7 @@ namespace Minimalist
         }
         private void textBoxInt_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue == (int)Keys.Space || e.KeyValue >= (int)Keys.A)
+            if (e.KeyValue == (int)Keys.Space || e.KeyValue >= (int)Keys.A && (e.KeyValue < (int)Keys.NumPad0 || e.KeyValue > (int)Keys.NumPad9))
             {
                 e.SuppressKeyPress = true;
             }
@@ -1852,6 +1852,7 @@ namespace Minimalist
             string[] saved = { td.menuShowDelay, td.programHistory, td.jumplistHistory,
                 td.killAppTimeout, td.killServiceTimeout, td.hungAppTimeout,
                 td.autoEndTasks.ToString(), td.uac.ToString(), td.adminPrompt.ToString() };
+            string notApplied = null;
             for (int i = 0; i < regDataFieldPairs.Length && regDataFieldPairs[i] != null; i++)
             {
                 RegDataFieldPair pair = (RegDataFieldPair)regDataFieldPairs[i];
@@ -1860,7 +1861,12 @@ namespace Minimalist
                 string value = pair.type == 0 ? field.Text : ((ComboBox)field).SelectedIndex.ToString();
                 if (value != saved[i] && value != "" && value != "-1")
                 {
-                    SetRegValue(tag[1], tag[2], int.Parse(tag[0]), value, true);
+                    string result = SetRegValue(tag[1], tag[2], int.Parse(tag[0]), value, true);
+                    if (result != "Success")
+                    {
+                        notApplied = "Could not change " + tag[2];
+                        debug.Text = result;
+                    }
                 }
             }
             for (int i = 0, item = 0; i < visualEffectsPairs.Length && visualEffectsPairs[i] != null; i++)
@@ -1880,7 +1886,7 @@ namespace Minimalist
             buttonTweaksDismiss.Enabled = false;
             buttonLogOff.Enabled = true;
             buttonRestart.Enabled = true;
-            status.Text = "Applied tweaks!";
+            status.Text = notApplied ?? "Applied tweaks!";
         }
 
         //the get writes a BOOL, or ANIMATIONINFO {cbSize, iMinAnimate} for the special pair
